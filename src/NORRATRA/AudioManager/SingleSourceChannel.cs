@@ -42,8 +42,8 @@ namespace NORRATRA.AudioManager
 
 			//Fade In  and out
 			if(fadeTime > 0 && !isLooping){
-				// activeSource is swapped only when the fade-in completes. Until then it still
-				// refers to the outgoing source that is fading out below.
+				// activeSource is swapped only when the fade-in completes, in the frame the fade-out
+				// ends too, so the fade-out below holds the outgoing source itself.
 				LeanTween.value(AudioManager.Instance.gameObject, (value) => src.volume = value, 0, this.volume, fadeTime).setOnComplete(()=>{
 					//stop player
 					if(activeSource != null) activeSource.Stop();
@@ -53,7 +53,8 @@ namespace NORRATRA.AudioManager
 
 				//Fade out and stop activesrc
 				if(activeSource != null){
-					LeanTween.value(AudioManager.Instance.gameObject, (value) => activeSource.volume = value, this.volume, 0, fadeTime);
+					AudioSource outgoing = activeSource;
+					LeanTween.value(AudioManager.Instance.gameObject, (value) => outgoing.volume = value, this.volume, 0, fadeTime);
 				}
 			}
 			else{
