@@ -278,8 +278,10 @@ public class GameTests : GameTest
     public void BrokenGlassDropsAPlayerAndRegrowsWithinItsInterval()
     {
         StartRound();
+        p2.transform.position = new Vector3(-.5f, .25f, 0);
         Shoot(new Vector3(-4, -.3f, 0), up);
         Host.Run(.1f);
+        Assert.True(p2.isPlaying);
         GlassBehaviour glass = Assert.Single(All<GlassBehaviour>(), g => g.isHole);
         Assert.False(glass.GetComponent<Collider2D>().enabled || glass.GetComponent<SpriteRenderer>().enabled);
         Host.Run(2.2f);
@@ -302,10 +304,9 @@ public class GameTests : GameTest
         StartRound();
         p2.GotHit(2, Vector3.zero, 1);
         Host.Run(1.5f);
-        Press(KeyCode.F);
-        Assert.Empty(game.endMenu.GetComponent<Animator>().triggers);
+        Press(KeyCode.F, .6f);
+        Assert.True(game.endMenu.activeSelf);
         Assert.True(p2.transform.position.x > 19);
-        Host.Run(.5f);
         Press(KeyCode.F, .6f);
         Assert.False(game.endMenu.activeSelf);
         Host.Run(1.8f);
