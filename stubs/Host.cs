@@ -66,15 +66,15 @@ namespace UnityEngine
             for (bool again = true; again;)
             {
                 again = false;
-                foreach (MonoBehaviour b in Live().Where(b => !b.started && b.gameObject.activeInHierarchy))
+                foreach (MonoBehaviour b in Live().Where(b => !b.started))
                 {
                     b.started = again = true;
                     if (Call(b, "Start") is IEnumerator start) StartCoroutine(b, start);
                 }
             }
-            foreach (MonoBehaviour b in Live().Where(b => b.gameObject.activeInHierarchy)) Call(b, "FixedUpdate");
+            foreach (MonoBehaviour b in Live()) Call(b, "FixedUpdate");
             Physics2D.Step();
-            foreach (MonoBehaviour b in Live().Where(b => b.started && b.gameObject.activeInHierarchy)) Call(b, "Update");
+            foreach (MonoBehaviour b in Live().Where(b => b.started)) Call(b, "Update");
             foreach (Routine r in routines.ToList())
             {
                 if (!r.owner || !r.owner.gameObject.activeInHierarchy) routines.Remove(r);
@@ -85,7 +85,9 @@ namespace UnityEngine
             frame++;
         }
 
-        static List<MonoBehaviour> Live() => Object.FindObjectsOfType<MonoBehaviour>().ToList();
+        // A snapshot of the behaviours, each still asked whether it is active when its turn comes,
+        // since an earlier message may have deactivated it.
+        static IEnumerable<MonoBehaviour> Live() => Object.FindObjectsOfType<MonoBehaviour>().Where(b => b.gameObject.activeInHierarchy);
 
         internal static void Wake(GameObject go)
         {

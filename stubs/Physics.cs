@@ -82,7 +82,7 @@ namespace UnityEngine
             var shapes = Object.FindObjectsOfType<Collider2D>().Where(c => c.enabled)
                 .Select(c => (c, body: c.attachedRigidbody, center: c.Center, half: c.Half)).ToArray();
             var now = new HashSet<(Collider2D, Collider2D)>();
-            var entered = new List<(Collider2D, Collider2D)>();
+            var entered = new List<((Collider2D c, Rigidbody2D body), (Collider2D c, Rigidbody2D body))>();
             for (int i = 0; i < shapes.Length; i++)
             {
                 for (int j = i + 1; j < shapes.Length; j++)
@@ -91,21 +91,21 @@ namespace UnityEngine
                     var b = shapes[j];
                     if (a.body == b.body || !Overlap(a.c, a.center, a.half, b.c, b.center, b.half)) continue;
                     now.Add((a.c, b.c));
-                    if (!touching.Contains((a.c, b.c))) entered.Add((a.c, b.c));
+                    if (!touching.Contains((a.c, b.c))) entered.Add(((a.c, a.body), (b.c, b.body)));
                 }
             }
             touching = now;
             foreach (var (a, b) in entered)
             {
-                if (a.isTrigger || b.isTrigger)
+                if (a.c.isTrigger || b.c.isTrigger)
                 {
-                    Tell(a, "OnTriggerEnter2D", b);
-                    Tell(b, "OnTriggerEnter2D", a);
+                    Tell(a, "OnTriggerEnter2D", b.c);
+                    Tell(b, "OnTriggerEnter2D", a.c);
                 }
                 else
                 {
-                    Tell(a, "OnCollisionEnter2D", new Collision2D { gameObject = b.gameObject });
-                    Tell(b, "OnCollisionEnter2D", new Collision2D { gameObject = a.gameObject });
+                    Tell(a, "OnCollisionEnter2D", new Collision2D { gameObject = b.c.gameObject });
+                    Tell(b, "OnCollisionEnter2D", new Collision2D { gameObject = a.c.gameObject });
                 }
             }
         }
@@ -122,11 +122,10 @@ namespace UnityEngine
         }
 
         // To the collider's object and, where that differs, to its body's object too.
-        static void Tell(Collider2D c, string message, object arg)
+        static void Tell((Collider2D c, Rigidbody2D body) side, string message, object arg)
         {
-            Send(c.gameObject, message, arg);
-            Rigidbody2D rb = c.attachedRigidbody;
-            if (rb && rb.gameObject != c.gameObject) Send(rb.gameObject, message, arg);
+            Send(side.c.gameObject, message, arg);
+            if (side.body && side.body.gameObject != side.c.gameObject) Send(side.body.gameObject, message, arg);
         }
 
         static void Send(GameObject go, string message, object arg)

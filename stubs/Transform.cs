@@ -20,8 +20,8 @@ namespace UnityEngine
 
         public void SetParent(Transform parent, bool worldPositionStays = true)
         {
-            Vector3 pos = position;
-            Quaternion rot = rotation;
+            Vector3 pos = worldPositionStays ? position : default;
+            Quaternion rot = worldPositionStays ? rotation : default;
             parentTransform?.children.Remove(this);
             parentTransform = parent;
             parent?.children.Add(this);
