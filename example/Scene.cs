@@ -37,9 +37,9 @@ public static class Scene
         // The ring: its body's collider breaks glass, its child's trigger finds walls and players.
         GameObject ring = Make("Wave", prefabs, tag: Config.TAG_WAVE);
         ring.AddComponent<Rigidbody2D>();
-        Circle(ring, .5f, false);
+        Circle(ring, .2f, false);
         GameObject ringTrigger = Make("Trigger", ring);
-        Circle(ringTrigger, .5f, true);
+        Circle(ringTrigger, .2f, true);
         WaveProjectile wave = ring.AddComponent<WaveProjectile>();
         Set(wave, "broadcaster", ringTrigger.AddComponent<ColliderBroadcaster>());
         Set(wave, "spriteRenderer", ring.AddComponent<SpriteRenderer>());
@@ -52,7 +52,6 @@ public static class Scene
             Set(spawner, "projSpdMultipler", 1.5f);
             Set(spawner, "projScaleMultiplier", 1f);
             Set(spawner, "projLifeTime", 2f);
-            Set(spawner, "baseScale", new Vector3(.4f, .4f, 1));
             return go;
         }
 

@@ -17,7 +17,7 @@ public class SoundWaveSpawner : MonoBehaviour
 
     [Header("SETTINGS")]
     [SerializeField]
-    protected Vector3 baseScale = new Vector3(0, 0, 1);
+    protected Vector3 baseScale = new Vector3(1, 1, 1);
 
     /// <summary>
     /// The ring is parented here, so destroying the spawner removes live rings. The rotation sets

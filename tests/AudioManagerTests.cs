@@ -76,6 +76,15 @@ public class AudioManagerTests : GameTest
         Assert.False(first.isPlaying);
         Assert.True(second.isPlaying);
         Assert.Equal(.35f, second.volume);
+        // A crossfade begun during another takes the incoming source; a clip played after the heard one ended is kept.
+        AudioManager.Play(AudioClip.Create("C", 441000, 1, 44100, false), AudioChannel_Enum.BGM, .5f);
+        Host.Run(.26f);
+        AudioSource fourth = AudioManager.Play(AudioClip.Create("D", 44100, 1, 44100, false), AudioChannel_Enum.BGM, .5f);
+        Host.Run(.6f);
+        Assert.True(fourth.isPlaying && !second.isPlaying);
+        Assert.Equal(.35f, fourth.volume);
+        Host.Run(.5f);
+        Assert.True(AudioManager.Play(AudioClip.Create("E", 44100, 1, 44100, false), AudioChannel_Enum.BGM).isPlaying);
     }
 
     [Fact]

@@ -195,7 +195,7 @@ public class GameTests : GameTest
         Assert.Equal(new[] { 0, 72, 144, 216, 288 }, Angles(false));
         WaveProjectile left = All<WaveProjectile>().Single(r => r.transform.position.x < 10 && r.transform.eulerAngles.z > 45 && r.transform.eulerAngles.z < 135);
         Host.Run(.3f);
-        Assert.True(left.transform.position.x < -.3f && left.transform.localScale.x > .5f);
+        Assert.True(left.transform.position.x < -.3f && left.transform.localScale.x > 1.25f);
         Assert.Equal(1, left.GetComponent<SpriteRenderer>().color.a);
         Host.Run(.5f);
         Assert.True(left.GetComponent<SpriteRenderer>().color.a < .7f);

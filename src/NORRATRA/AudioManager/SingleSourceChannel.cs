@@ -43,17 +43,17 @@ namespace NORRATRA.AudioManager
 			//Fade In  and out
 			if(fadeTime > 0 && !isLooping){
 				// activeSource is swapped only when the fade-in completes, in the frame the fade-out
-				// ends too, so the fade-out below holds the outgoing source itself.
+				// ends too, and another Play may swap it first, so both hold the outgoing source itself.
+				AudioSource outgoing = activeSource;
 				LeanTween.value(AudioManager.Instance.gameObject, (value) => src.volume = value, 0, this.volume, fadeTime).setOnComplete(()=>{
 					//stop player
-					if(activeSource != null) activeSource.Stop();
+					if(outgoing != null) outgoing.Stop();
 					//set as the new source
 					activeSource = src;
 				});
 
 				//Fade out and stop activesrc
 				if(activeSource != null){
-					AudioSource outgoing = activeSource;
 					LeanTween.value(AudioManager.Instance.gameObject, (value) => outgoing.volume = value, this.volume, 0, fadeTime);
 				}
 			}
@@ -101,7 +101,7 @@ namespace NORRATRA.AudioManager
 			}
 
 			//Find the next audio source to play
-			AudioSource src = sources.Find((obj) => !obj.isPlaying);
+			AudioSource src = sources.Find((obj) => obj != activeSource);
 
 			return src;
 		}
