@@ -44,8 +44,6 @@ public abstract class GameTest
 
     protected void ClearSounds() => output.GetStringBuilder().Clear();
 
-    protected static int Count<T>() where T : UnityEngine.Object => UnityEngine.Object.FindObjectsOfType<T>().Length;
-
     protected static int AmmoShown(PlayerController p) => p.hud.bulletImages.Count(i => i.gameObject.activeSelf);
 
     // A bullet fired as PlayerController.Fire does, from a chosen point.
