@@ -130,7 +130,7 @@ public class PlayerController : MonoBehaviour
         else if (ammo > 0)
         {
             ammo--;
-            Bullet bullet = Instantiate(bulletPrefab) as Bullet;
+            Bullet bullet = Instantiate(bulletPrefab);
             // The direction is normalized, so every shot gets the same force whatever the player's
             // speed.
             bullet.InitBullet(bulletSpawnLocation.position, lastKnownDirection.normalized, playerNum);
@@ -192,13 +192,13 @@ public class PlayerController : MonoBehaviour
         if (playerNum == 1)
         {
             // Player 1 uses the second axis pair, and player 2 uses the default axes.
-            x = Input.GetAxis(("Horizontal2"));
-            y = Input.GetAxis(("Vertical2"));
+            x = Input.GetAxis("Horizontal2");
+            y = Input.GetAxis("Vertical2");
         }
         else if (playerNum == 2)
         {
-            x = Input.GetAxis(("Horizontal"));
-            y = Input.GetAxis(("Vertical"));
+            x = Input.GetAxis("Horizontal");
+            y = Input.GetAxis("Vertical");
         }
 
         // Input within EPSILON of zero counts as none, which keeps the current velocity and
