@@ -81,8 +81,6 @@ namespace NORRATRA.AudioManager{
 		}
 
 		public static AudioSource Play(AudioClip clip, AudioChannel_Enum c, float fadeTime = 0f){
-			AudioManager m = Instance;
-
 			AudioSource src = null;
 			AbstractAudioChannel channel = Instance.getChannel(c);
 			if(channel != null){
